@@ -290,7 +290,7 @@ namespace Pexeso
             for (int i = 0; i < cards.Count; i++)
             {
                 // Any card still face down or in the Otocena state means the game is not over.
-                if (cards[i].State == CardState.Zakryta || cards[i].State == CardState.Otocena)
+                if (cards[i].State == CardState.Rub || cards[i].State == CardState.Otocena)
                     return false;
             }
             return true;

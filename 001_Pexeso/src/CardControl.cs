@@ -88,7 +88,7 @@ namespace Pexeso
 
 		public bool Turned
 		{
-			get { return (State != CardState.Normal); }
+			get { return (State != CardState.Rub); }
 		}
 
 
@@ -113,7 +113,7 @@ namespace Pexeso
 		{
 			switch (state)
 			{
-				case CardState.Normal:
+				case CardState.Rub:
 					PrepareContent(RubImage, true);
 					break;
 				case CardState.Otocena:
@@ -132,7 +132,7 @@ namespace Pexeso
 		{
 			switch (state)
 			{
-				case CardState.Normal:
+				case CardState.Rub:
 					DrawCard(RubImage, true);
 					break;
 				case CardState.Otocena:
@@ -157,7 +157,7 @@ namespace Pexeso
 		{
 			switch (state)
 			{
-				case CardState.Normal:
+				case CardState.Rub:
 					DrawCard(RubImage, true,true);
 					break;
 				case CardState.Otocena:

@@ -454,7 +454,7 @@ namespace Pexeso
         {
             if (EnableSelecting)
             {
-                (sender as Frame).Resources.TryGetValue("file", out var q);
+                (sender as FrameOnOff).Resources.TryGetValue("file", out var q);
                 var q2 = q as CardFileInfo;
 
                 // Reference comparison: tapping the selected item again unselects it only when
@@ -484,7 +484,7 @@ namespace Pexeso
             {
                 return;
             }
-            (sender as Frame).Resources.TryGetValue("file", out var q);
+            (sender as FrameOnOff).Resources.TryGetValue("file", out var q);
             var q2 = q as CardFileInfo;
 
             // A double tap also selects the item, so the handler sees it as SelectedImage.

@@ -531,7 +531,7 @@ namespace Pexeso
             {
                 await Navigation.PopToRootAsync();
             }
-            else if (result == GameOverDialog.ResultType.PlayAgain)
+            else if (result == GameOverDialog.ResultType.Replay)
             {
                 await StartNewGame();
             }

@@ -19,7 +19,7 @@ namespace Pexeso
         public static async Task Show(Layout<View> parent, CardFileInfo imageFile)
         {
             // Nothing is shown for a missing file or one that is not an image.
-            if (imageFile == null || imageFile.FileType != CardFileInfo.FileTypes.Image)
+            if (imageFile == null || imageFile.FileType != CardFileType.Image)
                 return;
 
             ImageDialog dlg = new ImageDialog()

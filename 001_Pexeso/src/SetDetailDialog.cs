@@ -76,7 +76,7 @@ namespace Pexeso
             // among the dialog buttons.
             if (!setData.IsInternalSet)
             {
-                InsertButton(buttonIndex: 1, text: AppResources.SetDetailDialog_EditSet, icon: "icon_edit_black.png", (s, e) => { resultType = ResultType.EditSet; CloseDialog(); });
+                InsertButton(1, AppResources.SetDetailDialog_EditSet, "icon_edit_black.png", (s, e) => { resultType = ResultType.EditSet; CloseDialog(); });
             }
 
             return main;

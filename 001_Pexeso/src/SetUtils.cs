@@ -349,7 +349,7 @@ namespace Pexeso
                 return null;
             }
 
-            if (!System.IO.File.Exists(filePath))
+            if (!filePath.StartsWith("~") && !System.IO.File.Exists(filePath))
             {
                 return null;
             }

@@ -35,12 +35,6 @@ namespace Pexeso
             usrSettings.Initialize();
 
             lsvPlayers.ItemsSource = Settings.Current.Hraci;
-
-            switch (SwitchToPage.ToLower())
-            {
-                case "players": CurrentPage = pagPlayers; break;
-                default: CurrentPage = pagSettings; break;
-            }
         }
 
         #endregion
@@ -50,6 +44,12 @@ namespace Pexeso
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // Read here, because the caller's initializer sets SwitchToPage after the constructor.
+            switch (SwitchToPage.ToLower())
+            {
+                case "players": CurrentPage = pagPlayers; break;
+                default: CurrentPage = pagSettings; break;
+            }
         }
 
         protected override void OnDisappearing()
