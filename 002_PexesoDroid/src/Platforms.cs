@@ -1,14 +1,11 @@
 using Android.OS;
 using Android.App;
 using Android.Content;
-using Android.Graphics;
-using Android.Widget;
 using Android.Net;
 using Java.IO;
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using Pexeso.Pages;
 using Xamarin.Forms;
 
 namespace Pexeso.Droid

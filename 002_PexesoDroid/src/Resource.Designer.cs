@@ -16,6 +16,26 @@ namespace Pexeso.Droid {
 			}
 		}
 		
+		// Filled in by Resource.2.Designer.cs.
+		public partial class Styleable {
+			public static int[] ActionBar, ActionBarLayout, ActionMenuItemView, ActionMode,
+				ActivityChooserView, AlertDialog, AnimatedStateListDrawableCompat,
+				AnimatedStateListDrawableItem, AnimatedStateListDrawableTransition, AppBarLayout,
+				AppBarLayoutStates, AppBarLayout_Layout, AppCompatImageView, AppCompatSeekBar,
+				AppCompatTextHelper, AppCompatTextView, AppCompatTheme, BottomAppBar, BottomNavigationView,
+				BottomSheetBehavior_Layout, ButtonBarLayout, CardView, Chip, ChipGroup, CollapsingToolbarLayout,
+				CollapsingToolbarLayout_Layout, ColorStateListItem, CompoundButton, CoordinatorLayout,
+				CoordinatorLayout_Layout, DesignTheme, DrawerArrowToggle, FloatingActionButton,
+				FloatingActionButton_Behavior_Layout, FlowLayout, FontFamily, FontFamilyFont,
+				ForegroundLinearLayout, GradientColor, GradientColorItem, LinearLayoutCompat,
+				LinearLayoutCompat_Layout, ListPopupWindow, MaterialButton, MaterialCardView,
+				MaterialComponentsTheme, MediaRouteButton, MenuGroup, MenuItem, MenuView, NavigationView,
+				PopupWindow, PopupWindowBackgroundState, RecycleListView, RecyclerView, ScrimInsetsFrameLayout,
+				ScrollingViewBehavior_Layout, SearchView, Snackbar, SnackbarLayout, Spinner, StateListDrawable,
+				StateListDrawableItem, SwitchCompat, TabItem, TabLayout, TextAppearance, TextInputLayout,
+				ThemeEnforcement, Toolbar, View, ViewBackgroundHelper, ViewStubCompat;
+		}
+		
 		public class Xml {
 			
 			// aapt resource value: 0x7f080000
