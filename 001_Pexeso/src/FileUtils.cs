@@ -182,10 +182,9 @@ namespace Pexeso
                         try
                         {
                             string name = dir.Name;
-                            // DirectoryInfo.Delete() without recursion fails on a non-empty
-                            // folder; the name then stays in the list and is retried on a later
-                            // call.
-                            dir.Delete();
+                            // When the folder still can't go (a file in use), the name stays in
+                            // the list and is retried on a later call.
+                            dir.Delete(true);
                             list.Remove(name);
                         }
                         catch (Exception)

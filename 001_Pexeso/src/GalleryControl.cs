@@ -496,7 +496,7 @@ namespace Pexeso
             OnItemDoubleClicked(this, q2);
         }
 
-        public async void DoDeleteSelectedItem()
+        public async Task DoDeleteSelectedItem()
         {
             if (SelectedImage == null)
             {
@@ -592,13 +592,14 @@ namespace Pexeso
             // A leading "~" marks built-in resource files (see LoadFiles), so it is stripped to
             // keep a renamed user file from looking like a resource.
             res = res.TrimStart('~');
-            // Cancelling or entering only "~" characters leaves the file unchanged.
+            res = FileUtils.RemoveInvalidFileNameChars(res);
+            // Cancelling or entering only "~", blanks or characters a file name can't hold leaves
+            // the file unchanged.
             if (String.IsNullOrEmpty(res))
             {
                 return;
             }
 
-            res = FileUtils.RemoveInvalidFileNameChars(res);
             // The original extension is always re-appended, so a rename cannot change the file
             // type.
             res = res + "." + SelectedImage.FileExt;

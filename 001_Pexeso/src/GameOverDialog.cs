@@ -164,10 +164,10 @@ namespace Pexeso
 
                     Color c = Settings.ColorText;
                     FontAttributes fa = item.Score == maxScore ? FontAttributes.Bold : FontAttributes.None;
-                    // Order grows by one per distinct score, not per player, so scores 10, 8, 8, 5
-                    // rank 1, 2, 2, 3.
+                    // Order is the place of the first player with this score, so scores 10, 8, 8, 5
+                    // rank 1, 2, 2, 4.
                     if (lastScore != item.Score)
-                    { order++; lastScore = item.Score; }
+                    { order = playersOrdered.IndexOf(item) + 1; lastScore = item.Score; }
                     string ord = order.ToString();
                     // Tied players share a range label: with two players tied at rank 2 both show
                     // "2-3".

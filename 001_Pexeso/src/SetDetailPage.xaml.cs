@@ -137,10 +137,9 @@ namespace Pexeso
                     try
                     {
                         // Set data is removed before the folder so that a failed folder delete can
-                        // still be retried from the deferred list. DirectoryInfo.Delete() without
-                        // recursion throws if the folder still holds files.
+                        // still be retried from the deferred list. The folder goes with its files.
                         SetData.Delete(SetName);
-                        fldInf.Delete();
+                        fldInf.Delete(true);
                     }
                     catch (Exception ex)
                     {
@@ -225,7 +224,7 @@ namespace Pexeso
         async void mmiDeleteItem_Clicked(object sender, EventArgs e)
         {
             var file = usrGallery.SelectedImage;
-            usrGallery.DoDeleteSelectedItem();
+            await usrGallery.DoDeleteSelectedItem();
             // The file is captured before deletion because the selection is gone afterwards.
             // Deleting "_info" (case-insensitive) changes the set's display name, so the set is
             // reloaded and the title refreshed.

@@ -217,7 +217,7 @@ namespace Pexeso.Droid
             }
             else if (uriString.StartsWith("file://"))
             {
-                displayName = myFile.Name;
+                displayName = uri.LastPathSegment;
             }
 
             return displayName;

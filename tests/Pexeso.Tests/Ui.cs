@@ -36,7 +36,9 @@ namespace Pexeso.Tests
             Run(() => Android.App.Application.Context.StartActivity(intent));
             WaitFor(() => Xamarin.Forms.Application.Current != old && FormsAppCompatActivity.CurrentPage is MainPage);
             var page = (MainPage)FormsAppCompatActivity.CurrentPage;
-            WaitFor(() => Find<SetsList>(page).SelectedSet == null && Get<FlexLayout>(page).Children.Count > 0);
+            // An opened file is imported first; the list then selects it.
+            if (omsPath == null)
+                WaitFor(() => Find<SetsList>(page).SelectedSet == null && Get<FlexLayout>(page).Children.Count > 0);
             return page;
         }
 
@@ -104,14 +106,23 @@ namespace Pexeso.Tests
             PendingActionSheets.Answer(button);
         }
 
-        /// <summary>Answers the name prompt (InputDialog) shown in the page.</summary>
+        /// <summary>
+        /// Clicks the dialog's button with the text of this key until the dialog has gone: the
+        /// dialog takes no click during its opening animation.
+        /// </summary>
+        public static void Press(Dialog dialog, string key)
+        {
+            var button = Get<Button>(dialog, b => b.Text == Text(key));
+            WaitFor(() => { ((IButtonController)button).SendClicked(); return dialog.Parent == null; });
+        }
+
+        /// <summary>Answers the name prompt (InputDialog) shown in the page, typing the text if given.</summary>
         public static void Prompt(Page page, string text, bool ok = true)
         {
             var dialog = Get<InputDialog>(page);
             if (text != null)
                 Run(() => Get<Entry>(dialog).Text = text);
-            Click(dialog, Text(ok ? "Msg_Btn_Ok" : "Msg_Btn_Cancel"));
-            WaitFor(() => Find<InputDialog>(page) != dialog);
+            Press(dialog, ok ? "Msg_Btn_Ok" : "Msg_Btn_Cancel");
         }
 
         /// <summary>The app's text for a resource key.</summary>
