@@ -48,15 +48,10 @@ namespace Pexeso
             set { selected = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Selected))); }
         }
 
-        public ImageSource Picture
-        {
-            get
-            {
-                if (string.IsNullOrEmpty(ThemeImageFileName))
-                    return FileUtils.GetImage("~" + FileUtils.CardsDefaultBack);
-                return FileUtils.GetImage(ThemeImageFileName.StartsWith("~") ? ThemeImageFileName : FileUtils.GetSetFilePath(Folder, ThemeImageFileName));
-            }
-        }
+        /// <summary>
+        /// The set's theme image, else the default card back.
+        /// </summary>
+        public ImageSource Picture => Utils.GetImageSource(string.IsNullOrEmpty(ThemeImageFileName) ? "~" + FileUtils.CardsDefaultBack : ThemeImageFileName, Folder);
 
         public string Counts => Utils.GetStringForNumber(TotalCardsCount, AppResources.SetsList_PairsOfCardsCount, true);
 

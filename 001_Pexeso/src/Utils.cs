@@ -305,15 +305,20 @@ namespace Pexeso
                 return image;
             }
 
+            image.Source = GetImageSource(fileName, setFolder);
+            return image;
+        }
+
+        /// <summary>
+        /// A "~" resource or a full path is loaded as it is, any other name from the set's folder.
+        /// </summary>
+        public static ImageSource GetImageSource(string fileName, string setFolder)
+        {
             if (fileName.StartsWith("~") || Path.IsPathRooted(fileName) || string.IsNullOrEmpty(setFolder))
             {
-                image.Source = FileUtils.GetImage(fileName);
+                return FileUtils.GetImage(fileName);
             }
-            else
-            {
-                image.Source = FileUtils.GetImage(FileUtils.GetSetFilePath(setFolder, fileName));
-            }
-            return image;
+            return FileUtils.GetImage(FileUtils.GetSetFilePath(setFolder, fileName));
         }
 
         /// <summary>

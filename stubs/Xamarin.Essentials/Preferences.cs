@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials' Preferences: key/value settings kept in one XML file
-// beside the app's files folder (Android's shared_prefs), read anew at each call.
+// beside the app's files folder (Android's shared_prefs), read once for each storage root.
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -10,12 +10,19 @@ namespace Xamarin.Essentials
     public static class Preferences
     {
         static readonly object sync = new object();
+        static string loadedPath;
+        static XElement loaded;
 
         static string FilePath => Path.Combine(Path.GetDirectoryName(FileSystem.AppDataDirectory), "shared_prefs", "preferences.xml");
 
         static XElement Load()
         {
-            return File.Exists(FilePath) ? XElement.Load(FilePath) : new XElement("map");
+            if (loadedPath != FilePath)
+            {
+                loadedPath = FilePath;
+                loaded = File.Exists(loadedPath) ? XElement.Load(loadedPath) : new XElement("map");
+            }
+            return loaded;
         }
 
         static string GetRaw(string key)
@@ -30,16 +37,11 @@ namespace Xamarin.Essentials
             {
                 var xml = Load();
                 xml.Elements("item").Where(e => (string)e.Attribute("key") == key).Remove();
-                if (value != null)
-                    xml.Add(new XElement("item", new XAttribute("key", key), value));
+                xml.Add(new XElement("item", new XAttribute("key", key), value));
                 Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
                 xml.Save(FilePath);
             }
         }
-
-        public static bool ContainsKey(string key) => GetRaw(key) != null;
-
-        public static void Remove(string key) => SetRaw(key, null);
 
         public static string Get(string key, string defaultValue) => GetRaw(key) ?? defaultValue;
 
