@@ -257,8 +257,6 @@ namespace Android.App
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActivityAttribute : Attribute
     {
-        public string Name { get; set; }
-
         public string Label { get; set; }
 
         public string Icon { get; set; }
@@ -270,8 +268,6 @@ namespace Android.App
         public bool NoHistory { get; set; }
 
         public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
-
-        public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -69,23 +69,10 @@ namespace Android.Content.PM
     [Flags]
     public enum ConfigChanges
     {
-        Keyboard = 0x10,
-        KeyboardHidden = 0x20,
         Orientation = 0x80,
-        ScreenLayout = 0x100,
-        UiMode = 0x200,
-        ScreenSize = 0x400,
-        SmallestScreenSize = 0x800
+        ScreenSize = 0x400
     }
 
-    public enum ScreenOrientation
-    {
-        Unspecified = -1,
-        Landscape = 0,
-        Portrait = 1,
-        Sensor = 4,
-        SensorLandscape = 6
-    }
 }
 
 namespace Android.Database

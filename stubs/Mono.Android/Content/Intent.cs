@@ -21,12 +21,10 @@ namespace Android.Content
     {
         public const string ActionChooser = "android.intent.action.CHOOSER";
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
-        public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionSend = "android.intent.action.SEND";
         public const string ActionView = "android.intent.action.VIEW";
         public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
         public const string CategoryDefault = "android.intent.category.DEFAULT";
-        public const string CategoryLauncher = "android.intent.category.LAUNCHER";
         public const string CategoryOpenable = "android.intent.category.OPENABLE";
         public const string ExtraIntent = "android.intent.extra.INTENT";
         public const string ExtraMimeTypes = "android.intent.extra.MIME_TYPES";
@@ -113,12 +111,6 @@ namespace Android.Content
             return this;
         }
 
-        public Intent AddFlags(ActivityFlags flags)
-        {
-            Flags |= flags;
-            return this;
-        }
-
         public Intent PutExtra(string name, string value)
         {
             Extras.Put(name, value);
@@ -142,8 +134,6 @@ namespace Android.Content
             Extras.Put(name, value);
             return this;
         }
-
-        public string GetStringExtra(string name) => Extras.Get(name) as string;
 
         public string[] GetStringArrayExtra(string name) => Extras.Get(name) as string[];
 

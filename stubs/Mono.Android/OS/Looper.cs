@@ -1,4 +1,4 @@
-// Plain stand-in for Android's main looper (Android.OS.Looper, Handler), written from the
+// Plain stand-in for Android's main looper (Android.OS.Looper), written from the
 // Droid code's callers and the other stand-ins. One thread runs a queue of timed messages and
 // owns a SynchronizationContext, so that awaits started on it come back to it. MainLoop is the
 // stand-in's own door for the launcher and for tests: prepare the loop, run it until the app
@@ -69,13 +69,6 @@ namespace Android.OS
             SynchronizationContext.SetSynchronizationContext(main.SynchronizationContext);
         }
 
-        /// <summary>Runs the calling thread's looper until Quit.</summary>
-        public static void Loop()
-        {
-            var looper = MyLooper() ?? throw new InvalidOperationException("No Looper; Looper.Prepare() wasn't called on this thread.");
-            looper.Run(null, Timeout.InfiniteTimeSpan);
-        }
-
         public Thread Thread { get; }
 
         public bool IsCurrentThread => Thread == Thread.CurrentThread;
@@ -119,12 +112,6 @@ namespace Android.OS
                 Monitor.PulseAll(sync);
                 return true;
             }
-        }
-
-        internal void Remove(Action action)
-        {
-            lock (sync)
-                queue.RemoveAll(m => m.Action == action);
         }
 
         /// <summary>
@@ -173,28 +160,6 @@ namespace Android.OS
             }
         }
 
-        /// <summary>Runs the messages that are due now; returns how many ran.</summary>
-        internal int RunDue()
-        {
-            if (!IsCurrentThread)
-                throw new InvalidOperationException("A looper runs only on its own thread.");
-            int count = 0;
-            long now = clock.ElapsedMilliseconds;
-            while (true)
-            {
-                Message next;
-                lock (sync)
-                {
-                    if (quit || queue.Count == 0 || queue[0].Due > now)
-                        return count;
-                    next = queue[0];
-                    queue.RemoveAt(0);
-                }
-                Dispatch(next.Action);
-                count++;
-            }
-        }
-
         private void Dispatch(Action action)
         {
             var previous = SynchronizationContext.Current;
@@ -211,36 +176,6 @@ namespace Android.OS
             {
                 SynchronizationContext.SetSynchronizationContext(previous ?? SynchronizationContext);
             }
-        }
-    }
-
-    public class Handler
-    {
-        /// <summary>A handler on the calling thread's looper, else on the main loop.</summary>
-        public Handler() : this(Looper.MyLooper() ?? MainLoop.EnsureLooper())
-        {
-        }
-
-        public Handler(Looper looper)
-        {
-            Looper = looper ?? throw new ArgumentNullException(nameof(looper));
-        }
-
-        public Looper Looper { get; }
-
-        public bool Post(Action action)
-        {
-            return Looper.Enqueue(action, 0);
-        }
-
-        public bool PostDelayed(Action action, long delayMillis)
-        {
-            return Looper.Enqueue(action, delayMillis);
-        }
-
-        public void RemoveCallbacks(Action action)
-        {
-            Looper.Remove(action);
         }
     }
 
@@ -496,13 +431,6 @@ namespace Android.OS
         public static void PumpFor(TimeSpan time)
         {
             PumpUntil(() => false, time);
-        }
-
-        /// <summary>On the loop's thread: runs the messages due now; returns how many ran.</summary>
-        public static int Pump()
-        {
-            var looper = Looper ?? throw new InvalidOperationException("Prepare the main loop first.");
-            return looper.RunDue();
         }
 
         /// <summary>Exceptions that escaped work on the main loop (each is also printed).</summary>

@@ -12,27 +12,14 @@ namespace Android.OS
 
         public ICollection<string> KeySet() => values.Keys;
 
-        public bool ContainsKey(string key) => values.ContainsKey(key);
-
         public object Get(string key) => values.TryGetValue(key, out var value) ? value : null;
 
         public void Put(string key, object value) => values[key] = value;
-
-        public string GetString(string key) => Get(key) as string;
-
-        public void PutString(string key, string value) => Put(key, value);
     }
 
     public enum BuildVersionCodes
     {
-        Kitkat = 19,
-        Lollipop = 21,
-        M = 23,
-        N = 24,
-        O = 26,
-        P = 28,
-        Q = 29,
-        R = 30
+        Q = 29
     }
 
     public static class Build
@@ -67,8 +54,6 @@ namespace Android.OS
     public static class Environment
     {
         public const string DirectoryDocuments = "Documents";
-        public const string DirectoryDownloads = "Download";
-        public const string DirectoryPictures = "Pictures";
 
         /// <summary>
         /// The stand-in device's storage folder (not an Android API): PEXESO_STORAGE, else
@@ -90,7 +75,5 @@ namespace Android.OS
         {
             return new Java.IO.File(System.IO.Path.Combine(StorageRoot, type));
         }
-
-        public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(StorageRoot);
     }
 }
