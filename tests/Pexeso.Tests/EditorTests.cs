@@ -84,11 +84,11 @@ namespace Pexeso.Tests
             foreach (var text in new[] { "About it", "Author: Ann", "Licence: CC0", "http://example.org/s", "3 files, 2 pairs, 4 cards" })
                 Get<Label>(dlg, l => l.Text == text);
             Click(dlg, T("GameStartDialog_Play"));
-            Click(Shown<GameStartDialog>(page), T("Msg_Btn_Cancel"));
+            Press(Get<GameStartDialog>(page), "Msg_Btn_Cancel");
             WaitFor(() => Find<GameStartDialog>(page) == null);
 
             Tap(Get<Grid>(Sets(page), g => (g.BindingContext as SetData)?.Folder == set && g.GestureRecognizers.Count > 0), 2);
-            Click(Shown<SetDetailDialog>(page), T("SetDetailDialog_EditSet"));
+            Press(Get<SetDetailDialog>(page), "SetDetailDialog_EditSet");
             var editor = WaitForPage<SetDetailPage>();
             WaitFor(() => editor.Title == "Detail set");
             Activity.PressBack();
@@ -124,7 +124,7 @@ namespace Pexeso.Tests
             Prompt(page, "edit-new");
             Assert.True(Directory.Exists(SetPath("edit-new")));
             WaitFor(() => Sets(page).SelectedSet?.Folder == "edit-new");
-            Click(Shown<SetDetailDialog>(page), T("SetDetailDialog_EditSet"));
+            Press(Get<SetDetailDialog>(page), "SetDetailDialog_EditSet");
             var editor = WaitForPage<SetDetailPage>();
             WaitFor(() => editor.Title == "edit-new");
             Activity.PressBack();
@@ -141,7 +141,7 @@ namespace Pexeso.Tests
             var page = Start();
             SelectSet(page, set);
             Tap(Run(() => page.FindByName<Grid>("grdDetail")));
-            Click(Shown<SetDetailDialog>(page), T("SetDetailDialog_EditSet"));
+            Press(Get<SetDetailDialog>(page), "SetDetailDialog_EditSet");
             var editor = WaitForPage<SetDetailPage>();
             var gallery = Get<GalleryControl>(editor);
             WaitFor(() => Frames(gallery).Count == 2);
