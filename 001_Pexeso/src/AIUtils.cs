@@ -151,9 +151,8 @@ namespace Pexeso
 
         public static CardControl GetRandomCard2(List<CardControl> cards, List<CardControlTurn> turnedCardsHistory, int turn, Player player, CardControl firstCard)
         {
-            // Unlike GetRandomCard1, the raw Memory setting is used here as the retention factor,
-            // not the normalized one.
-            var ps = CalcPs(turnedCardsHistory, turn, player.Settings.Memory);
+            // The normalized Memory setting is the retention factor, as in GetRandomCard1.
+            var ps = CalcPs(turnedCardsHistory, turn, NormalizeMemory(player.Settings.Memory));
 
             // Only a partner that has been turned before can be recalled; LastTurned below zero
             // means never seen.

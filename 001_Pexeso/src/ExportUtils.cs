@@ -83,8 +83,10 @@ namespace Pexeso
                     // Unzip file in buffered chunks. This is just as fast as unpacking  
                     // to a buffer the full size of the file, but does not waste memory.  
                     // The "using" will close the stream even if an exception occurs.  
+                    // Entries inside folders are written flat into targetFolder, as a set has no
+                    // subfolders.
                     using (Stream zipStream = zip.GetInputStream(entry))
-                    using (Stream fsOutput = File.Create(fullZipToPath))
+                    using (Stream fsOutput = File.Create(Path.Combine(targetFolder, Path.GetFileName(entryFileName))))
                     {
                         StreamUtils.Copy(zipStream, fsOutput, buffer);
                     }

@@ -26,7 +26,7 @@ namespace Pexeso
                 View editor = null;
 
                 if (prop.PropertyType == typeof(string))
-                    if (att.MultiLine)
+                    if (att?.MultiLine == true)
                     {
                         editor = new Editor();
                         editor.SetBinding(Editor.TextProperty, prop.Name);
@@ -68,7 +68,7 @@ namespace Pexeso
                 if(editor == null)
                 {
                     // Any property type not handled above stops form generation.
-                    throw new Exception($"FormControl: Unknow property type '{prop.PropertyType}' ({att.CaptionResKey})");
+                    throw new Exception($"FormControl: Unknow property type '{prop.PropertyType}' ({att?.CaptionResKey})");
                 }
 
                 editor.Margin = new Thickness(0, 2, 0, 10);

@@ -34,7 +34,7 @@ namespace Pexeso
             ctrl.wrapLayout.Children.Where((c) => c is FrameOnOff).ToList().
                 ForEach((o) => { (o as FrameOnOff).IsOn = o == fr; });
 
-            ctrl.SelectedImageChanged?.Invoke(ctrl, oldValue as string, newValue as string);
+            ctrl.SelectedImageChanged?.Invoke(ctrl, (oldValue as CardFileInfo)?.Path, (newValue as CardFileInfo)?.Path);
         }
 
         public CardFileInfo SelectedImage

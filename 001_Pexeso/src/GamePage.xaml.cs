@@ -676,9 +676,10 @@ namespace Pexeso
                 lblClickToContinue.IsVisible = true;
                 CoverClicked = false;
                 int counter = 0;
-                while (!CoverClicked)
+                while (!CoverClicked && gameIsRunning)
                 {
-                    // Blinks the label by alternating fades until a tap sets CoverClicked.
+                    // Blinks the label by alternating fades until a tap sets CoverClicked or the
+                    // game is left.
                     await lblClickToContinue.FadeTo(lblClickToContinue.Opacity == 0 ? 1 : 0, 200, Easing.SinInOut);
                     if (counter++ >= 2)
                     {

@@ -92,14 +92,17 @@ namespace Pexeso
                         canvas.DrawBitmap(sourceBitmap, SKRect.Create(origoX, origoY, minSize, minSize), SKRect.Create(0, 0, maxSize, maxSize));
 
                         // get the image
-                        var snapshot = surface.Snapshot();
-                        SKData data = snapshot.Encode(SKEncodedImageFormat.Jpeg, 90);
-                        MemoryStream memStream = new MemoryStream();
-                        data.AsStream().CopyTo(memStream);
-                        // Rewound so the caller reads from the start.
-                        memStream.Seek(0, SeekOrigin.Begin);
+                        using (SKImage snapshot = surface.Snapshot())
+                        using (SKData data = snapshot.Encode(SKEncodedImageFormat.Jpeg, 90))
+                        using (Stream dataStream = data.AsStream())
+                        {
+                            MemoryStream memStream = new MemoryStream();
+                            dataStream.CopyTo(memStream);
+                            // Rewound so the caller reads from the start.
+                            memStream.Seek(0, SeekOrigin.Begin);
 
-                        return memStream;
+                            return memStream;
+                        }
                     }
                 }
             }

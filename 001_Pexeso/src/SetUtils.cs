@@ -230,7 +230,7 @@ namespace Pexeso
 
             if (defaults != null)
             {
-                foreach (var c in defaults)
+                foreach (var c in defaults.Where(d => d.Value.DataFile != null))
                 {
                     // Defaults are loaded before the card data because the merge below reads their
                     // Data.

@@ -102,7 +102,7 @@ namespace Pexeso
         {
             SetData item = (sender as Grid)?.BindingContext as SetData;
             SelectedSet = item;
-            OnSetDoubleTap(this, item);
+            OnSetDoubleTap?.Invoke(this, item);
         }
 
         public void SelectSetByFolder(string folderName)

@@ -41,11 +41,11 @@ namespace Pexeso.Tests
         }
 
         [Fact]
-        public async Task ImportSkipsEntriesOutsideFolderAndNonCardFiles()
+        public async Task ImportFlattensFoldersAndSkipsEntriesOutsideFolderAndNonCardFiles()
         {
             var zip = new MemoryStream();
             using (var z = new ZipOutputStream(zip) { IsStreamOwner = false })
-                foreach (var name in new[] { "../escaped.png", "notes.txt", "ok.png" })
+                foreach (var name in new[] { "../escaped.png", "notes.txt", "ok.png", "sub/inner.png" })
                 {
                     z.PutNextEntry(new ZipEntry(name));
                     z.Write(new byte[] { 1 }, 0, 1);
@@ -55,7 +55,7 @@ namespace Pexeso.Tests
 
             await ExportUtils.ImportSetZip(new MemoryStream(zip.ToArray()), target);
 
-            Assert.Equal(new[] { "ok.png" }, Directory.GetFiles(target).Select(Path.GetFileName));
+            Assert.Equal(new[] { "inner.png", "ok.png" }, Directory.GetFiles(target).Select(Path.GetFileName).OrderBy(n => n));
             Assert.False(File.Exists(Path.Combine(FileUtils.GetOrCreateSetsFolder(), "escaped.png")));
         }
 

@@ -91,6 +91,10 @@ namespace Pexeso.Tests
             Press(Get<SetDetailDialog>(page), "SetDetailDialog_EditSet");
             var editor = WaitForPage<SetDetailPage>();
             WaitFor(() => editor.Title == "Detail set");
+            // A list with no double-tap handler only selects.
+            var lone = Run(() => { var l = new SetsList(); new Grid().Children.Add(l); l.Initialize(); return l; });
+            Tap(Get<Grid>(lone, g => (g.BindingContext as SetData)?.Folder == set && g.GestureRecognizers.Count > 0), 2);
+            WaitFor(() => lone.SelectedSet?.Folder == set);
             Activity.PressBack();
             WaitForPage<MainPage>();
 
@@ -205,11 +209,14 @@ namespace Pexeso.Tests
             Assert.Equal(4, SetUtils.GetSetDetailInfo(set).Settings.Border);
             Assert.Equal("Edited set", SetData.Load().Single(s => s.Folder == set).Name);
 
-            // Tool buttons follow the selected file's type.
+            // Tool buttons follow the selected file's type; the change names both files.
             Pick(gallery, "card1.xml");
             WaitFor(() => Tools(editor, "SetDetailPage_btnXmlEdit", "SetDetailPage_btnShowImage"));
+            (string, string) changed = default;
+            Run(() => gallery.SelectedImageChanged += (s, o, n) => changed = (o, n));
             Pick(gallery, "a.png");
             WaitFor(() => Tools(editor, "SetDetailPage_btnShowImage", "SetDetailPage_btnXmlEdit"));
+            Assert.Equal((SetPath(set, "card1.xml"), SetPath(set, "a.png")), changed);
             Toolbar(editor, T("SetDetailPage_btnShowImage"));
             Toolbar(WaitForPage<ModalImageDialog>(), T("Msg_Btn_Close"));
             WaitFor(() => Current == editor);
@@ -235,6 +242,20 @@ namespace Pexeso.Tests
             WaitForPage<MainPage>();
             WaitFor(() => Listed(page, set) == null);
             Assert.False(Directory.Exists(SetPath(set)));
+        }
+
+        class Note : DataObjectBase
+        {
+            public string Text { get; set; }
+        }
+
+        [Fact]
+        public void FormEditsStringWithoutAttributeInEntry()
+        {
+            if (!Xamarin.Forms.Forms.IsInitialized)
+                Start();
+            var form = Run(() => { var f = new FormControl(); f.GenerateLayout(new Note()); return f; });
+            Assert.Single(form.Children.OfType<Entry>());
         }
 
         [Fact]

@@ -100,9 +100,16 @@ namespace Pexeso.Tests
 
             Ui.Press(over, "GameOverDialog_RestartGame");
             Ui.WaitFor(() => !Cards(game).Intersect(cards).Any() && Cards(game).Count(c => !c.Turned) == 6 && CurrentPlayer(game) == "Ann");
+            // Leaving while a miss waits for a tap ends the wait.
+            Settings.Current.OtacetKartyZpetPoKliknuti = true;
+            cards = Cards(game);
+            Flip(cards[0]);
+            Flip(cards.First(c => c.PairCode != cards[0].PairCode));
+            var waiting = Ui.Get<Label>(game, l => l.Text == Ui.Text("Gamepage_lblClickToContinue") && l.IsVisible);
             Activity.PressBack();
             Ui.Alert(true, Ui.Text("Msg_GameExit_Title"));
             Ui.WaitForPage<MainPage>();
+            Ui.WaitFor(() => !waiting.IsVisible);
         }
 
         static List<Cell> OpenSettings(MainPage page)

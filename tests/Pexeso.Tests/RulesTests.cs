@@ -24,11 +24,11 @@ namespace Pexeso.Tests
         {
             var set = TestStorage.NewSet("rules-pairs",
                 ("a.png", ""), ("a~2.png", ""), ("b.xml", "<card><text>B</text></card>"), ("c.mp3", ""),
-                ("_back.png", ""), ("_pair.mp3", ""), ("notes.txt", ""));
+                ("_back.png", ""), ("_pair.mp3", ""), ("_default.png", ""), ("notes.txt", ""));
 
             var sd = await SetUtils.LoadSetData(set, LoadSetDataReason.SetsList);
             Assert.Equal(3, sd.TotalCardsCount);
-            Assert.Equal(7, sd.AllFilesInSetCount);
+            Assert.Equal(8, sd.AllFilesInSetCount);
             Assert.Equal("_back.png", sd.ThemeImageFileName);
 
             var game = await SetUtils.LoadSetData(set, LoadSetDataReason.Game, 4);
