@@ -9,51 +9,41 @@ using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms.Platform.Android
 {
-    /// <summary>Alerts shown by Page.DisplayAlert and not answered yet, oldest first.</summary>
-    public static class PendingAlerts
+    /// <summary>Dialogs of one kind not answered yet, oldest first.</summary>
+    public abstract class Pending<T> where T : class
     {
-        private static readonly List<AlertArguments> pending = new List<AlertArguments>();
+        private static readonly List<T> pending = new List<T>();
 
         public static int Count
         {
             get { lock (pending) return pending.Count; }
         }
 
-        public static IReadOnlyList<AlertArguments> Items
-        {
-            get { lock (pending) return pending.ToArray(); }
-        }
-
-        /// <summary>The oldest alert waiting (the one Answer answers), or null.</summary>
-        public static AlertArguments Current
+        /// <summary>The oldest dialog waiting (the one Answer answers), or null.</summary>
+        public static T Current
         {
             get { lock (pending) return pending.FirstOrDefault(); }
         }
 
         /// <summary>
-        /// Taps a button of the oldest alert: true the accept button (DisplayAlert gives
-        /// true), false the cancel button (false). An alert with one button takes either.
+        /// Removes the oldest dialog once check (when given) has passed on it; throws when none
+        /// is pending.
         /// </summary>
-        public static void Answer(bool accept)
+        protected static T Take(string kind, Action<T> check = null)
         {
-            AlertArguments alert;
             lock (pending)
             {
-                alert = pending.FirstOrDefault() ?? throw new InvalidOperationException("Alert: none is pending.");
+                var dialog = pending.FirstOrDefault() ?? throw new InvalidOperationException(kind + ": none is pending.");
+                check?.Invoke(dialog);
                 pending.RemoveAt(0);
+                return dialog;
             }
-            // An alert with the cancel button only has nothing to accept.
-            accept = accept && alert.Accept != null;
-            Console.WriteLine("Alert: answered " + (accept ? alert.Accept : alert.Cancel));
-            MainLoop.Post(() => alert.SetResult(accept));
         }
 
-        internal static void Add(AlertArguments alert)
+        protected static void Enqueue(T dialog)
         {
             lock (pending)
-                pending.Add(alert);
-            Console.WriteLine($"Alert: \"{MainLoop.OneLineText(alert.Title)}\" {MainLoop.OneLineText(alert.Message)}" +
-                (alert.Accept != null ? $" [accept: {alert.Accept}]" : "") + $" [cancel: {alert.Cancel}]");
+                pending.Add(dialog);
         }
 
         internal static void Clear()
@@ -63,60 +53,56 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    /// <summary>Action sheets shown by Page.DisplayActionSheet and not answered yet, oldest first.</summary>
-    public static class PendingActionSheets
+    /// <summary>Alerts shown by Page.DisplayAlert and not answered yet, oldest first.</summary>
+    public sealed class PendingAlerts : Pending<AlertArguments>
     {
-        private static readonly List<ActionSheetArguments> pending = new List<ActionSheetArguments>();
-
-        public static int Count
+        /// <summary>
+        /// Taps a button of the oldest alert: true the accept button (DisplayAlert gives
+        /// true), false the cancel button (false). An alert with one button takes either.
+        /// </summary>
+        public static void Answer(bool accept)
         {
-            get { lock (pending) return pending.Count; }
+            var alert = Take("Alert");
+            // An alert with the cancel button only has nothing to accept.
+            accept = accept && alert.Accept != null;
+            Console.WriteLine("Alert: answered " + (accept ? alert.Accept : alert.Cancel));
+            MainLoop.Post(() => alert.SetResult(accept));
         }
 
-        public static IReadOnlyList<ActionSheetArguments> Items
+        internal static void Add(AlertArguments alert)
         {
-            get { lock (pending) return pending.ToArray(); }
+            Enqueue(alert);
+            Console.WriteLine($"Alert: \"{MainLoop.OneLineText(alert.Title)}\" {MainLoop.OneLineText(alert.Message)}" +
+                (alert.Accept != null ? $" [accept: {alert.Accept}]" : "") + $" [cancel: {alert.Cancel}]");
         }
+    }
 
-        /// <summary>The oldest action sheet waiting (the one Answer answers), or null.</summary>
-        public static ActionSheetArguments Current
-        {
-            get { lock (pending) return pending.FirstOrDefault(); }
-        }
-
+    /// <summary>Action sheets shown by Page.DisplayActionSheet and not answered yet, oldest first.</summary>
+    public sealed class PendingActionSheets : Pending<ActionSheetArguments>
+    {
         /// <summary>
         /// Taps a button of the oldest action sheet: one of its buttons, its cancel or its
         /// destruction text (DisplayActionSheet gives that text), or null to dismiss it.
         /// </summary>
         public static void Answer(string button)
         {
-            ActionSheetArguments sheet;
-            lock (pending)
+            var sheet = Take("Action sheet", s =>
             {
-                sheet = pending.FirstOrDefault() ?? throw new InvalidOperationException("Action sheet: none is pending.");
-                var choices = (sheet.Buttons ?? Enumerable.Empty<string>()).Concat(new[] { sheet.Cancel, sheet.Destruction });
+                var choices = (s.Buttons ?? Enumerable.Empty<string>()).Concat(new[] { s.Cancel, s.Destruction });
                 if (button != null && !choices.Contains(button))
                     throw new ArgumentException($"Action sheet: \"{button}\" is not one of its buttons.", nameof(button));
-                pending.RemoveAt(0);
-            }
+            });
             Console.WriteLine("Action sheet: answered " + (button ?? "(dismissed)"));
             MainLoop.Post(() => sheet.SetResult(button));
         }
 
         internal static void Add(ActionSheetArguments sheet)
         {
-            lock (pending)
-                pending.Add(sheet);
+            Enqueue(sheet);
             Console.WriteLine($"Action sheet: \"{MainLoop.OneLineText(sheet.Title)}\" [" +
                 string.Join(", ", sheet.Buttons ?? Enumerable.Empty<string>()) + "]" +
                 (sheet.Destruction != null ? $" [destruction: {sheet.Destruction}]" : "") +
                 (sheet.Cancel != null ? $" [cancel: {sheet.Cancel}]" : ""));
-        }
-
-        internal static void Clear()
-        {
-            lock (pending)
-                pending.Clear();
         }
     }
 }
