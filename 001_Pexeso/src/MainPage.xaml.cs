@@ -77,8 +77,13 @@ namespace Pexeso
 
         private async void mmiImportSet_OnClick(object sender, EventArgs e) {
             var pla = DependencyService.Get<IPlatforms>();
-			using (var stream = await pla.GetFileForImport(true)) {
-				await ImportSet(pla.PickedFileName, stream);
+			try {
+				using (var stream = await pla.GetFileForImport(true)) {
+					await ImportSet(pla.PickedFileName, stream);
+				}
+			}
+			catch (Exception ex) {
+				await DisplayAlert(AppResources.Msg_ImportSet_Title, AppResources.Msg_ImportSet_Error + Environment.NewLine + ex.Message, AppResources.Msg_Btn_Ok);
 			}
 		}
 

@@ -183,13 +183,20 @@ namespace Pexeso
                 {
                     var newFilePath = "";
                     var pla = DependencyService.Get<IPlatforms>();
-                    using (Stream stream = await pla.GetFileForImport(false))
-                        if (stream != null)
-                        {
-                            newFilePath = await FileUtils.SaveFile(FileUtils.GetSetFilePath(SetName, Path.GetFileName(pla.PickedFileName)), stream);
-                        }
-                    // An empty path means nothing was picked or saved. In that case the gallery is
-                    // not reloaded and the selection is left unchanged.
+                    try
+                    {
+                        using (Stream stream = await pla.GetFileForImport(false))
+                            if (stream != null)
+                            {
+                                newFilePath = await FileUtils.SaveFile(FileUtils.GetSetFilePath(SetName, Path.GetFileName(pla.PickedFileName)), stream);
+                            }
+                    }
+                    catch (Exception ex)
+                    {
+                        await DisplayAlert(AppResources.Msg_Error_Title, ex.Message, AppResources.Msg_Btn_Ok);
+                    }
+                    // An empty path means nothing was picked or saved, or reading it failed. In that case
+                    // the gallery is not reloaded and the selection is left unchanged.
                     if (!string.IsNullOrEmpty(newFilePath))
                     {
                         await usrGallery.ReloadGallery();

@@ -5,6 +5,7 @@ using Android.Net;
 using Java.IO;
 using System;
 using System.IO;
+using System.Runtime.ExceptionServices;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -80,8 +81,7 @@ namespace Pexeso.Droid
             intent.PutExtra(Intent.ExtraSubject, string.Empty);
 
             var chooserIntent = Intent.CreateChooser(intent, title ?? string.Empty);
-            chooserIntent.SetFlags(ActivityFlags.ClearTop);
-            chooserIntent.SetFlags(ActivityFlags.NewTask);
+            chooserIntent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
 
             global::Android.App.Application.Context.StartActivity(chooserIntent);
         }
@@ -97,6 +97,7 @@ namespace Pexeso.Droid
             // wait for request
             bool hotovo = false;
             Stream fileData = null;
+            ExceptionDispatchInfo error = null;
 
             // Subscribe before starting the picker so the result message cannot arrive before a
             // handler exists.
@@ -105,15 +106,23 @@ namespace Pexeso.Droid
                 Intent data = sender?.Data as Intent;
                 // A cancelled pick or missing URI leaves fileData null, so the caller receives
                 // null rather than an empty stream.
-                if (sender.ResultCode != Result.Canceled && data?.Data != null)
+                try
                 {
-                    PickedFileName = GetRealFileName(data);
+                    if (sender.ResultCode != Result.Canceled && data?.Data != null)
+                    {
+                        PickedFileName = GetRealFileName(data);
 
-                    Stream s = MainActivity.Current.ContentResolver.OpenInputStream(data.Data);
-                    fileData = await StreamToMemoryStream(s);
+                        Stream s = MainActivity.Current.ContentResolver.OpenInputStream(data.Data);
+                        fileData = await StreamToMemoryStream(s);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // A file that cannot be opened or read reaches the caller from the method.
+                    error = ExceptionDispatchInfo.Capture(ex);
                 }
                 // Set last, so the polling loop only returns after the content has been copied
-                // into fileData.
+                // into fileData or the failure kept.
                 hotovo = true;
             }
             );
@@ -128,6 +137,7 @@ namespace Pexeso.Droid
             // Unsubscribe so that a later call does not register a second handler for the same
             // key.
             MessagingCenter.Unsubscribe<ActivityResultMessage>(this, ActivityResultMessage.KeyImport);
+            error?.Throw();
             return fileData;
         }
 

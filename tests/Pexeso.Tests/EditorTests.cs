@@ -174,6 +174,15 @@ namespace Pexeso.Tests
             Toolbar(editor, T("SetDetailPage_btnAudioPlay"));
             var player = typeof(MediaUtils).GetField("audioPlayer", BindingFlags.NonPublic | BindingFlags.Static);
             WaitFor(() => (player.GetValue(null) as Droid.AudioPlayer)?.Path == SetPath(set, "ding.wav"));
+            // A picked file that is gone before it is read shows the error and adds nothing.
+            var gone = Input("gone.png");
+            File.WriteAllText(gone, "");
+            Click(Get<ButtonNew>(editor));
+            Sheet(T("SetDetailPage_Additem_File"));
+            WaitFor(() => SystemPicker.HasPending);
+            Run(() => { SystemPicker.Answer(gone); File.Delete(gone); });
+            Assert.NotEmpty(Alert(true, T("Msg_Error_Title")).Message);
+            Assert.DoesNotContain("gone.png", Names(gallery));
 
             // Add an XML text card with its text colour from the colour dialog.
             Click(Get<ButtonNew>(editor));

@@ -89,12 +89,21 @@ namespace Pexeso.Tests
         }
 
         [Fact]
-        public void ImportCancelDoesNothingAndNonZipLeavesNoFolder()
+        public void ImportCancelDoesNothingAndUnreadableOrNonZipFileShowsErrorLeavingNoFolder()
         {
             var page = Ui.Start();
             Menu(page, "importSet");
             Ui.WaitFor(() => SystemPicker.HasPending);
             SystemPicker.Cancel();
+            ExpectNoPrompt(page);
+
+            // The picked file is gone before the app opens it.
+            var gone = Path.Combine(Documents, "share-gone.oms");
+            File.WriteAllText(gone, "");
+            Menu(page, "importSet");
+            Ui.WaitFor(() => SystemPicker.HasPending);
+            Ui.Run(() => { SystemPicker.Answer(gone); File.Delete(gone); });
+            Assert.StartsWith(T("Msg_ImportSet_Error"), Ui.Alert(true, T("Msg_ImportSet_Title")).Message);
             ExpectNoPrompt(page);
 
             var bad = Path.Combine(Documents, "share-bad.oms");
