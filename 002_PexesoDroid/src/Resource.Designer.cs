@@ -16,7 +16,7 @@ namespace Pexeso.Droid {
 			}
 		}
 		
-		// Filled in by Resource.2.Designer.cs.
+		// Filled in by Resource.Styleable.Designer.cs.
 		public partial class Styleable {
 			public static int[] ActionBar, ActionBarLayout, ActionMenuItemView, ActionMode,
 				ActivityChooserView, AlertDialog, AnimatedStateListDrawableCompat,
