@@ -107,7 +107,7 @@ namespace Pexeso
         }
 
         async Task StartNewGame() {
-            using (var splash = ProgressSplash.Show(grdMain))
+            using (ProgressSplash.Show(grdMain))
             try
             {
                 await NewGame();
@@ -126,7 +126,7 @@ namespace Pexeso
             {
                 cards.ForEach(c => c.WaitForDraw());
                 await PauseGame(GameSettings.CasUkazkyKaretNaZacatku);
-                await TunrCardToState(CardState.Rub, cards.ToArray());
+                await TurnCardToState(CardState.Rub, cards.ToArray());
                 AiUtils.AllCardsShowed(cards, turnedCardsHistory);
                 foreach (var c in cards) {
                     c.State = CardState.Rub;
@@ -412,7 +412,7 @@ namespace Pexeso
                     return;
                 }
 
-                await TurndCard(card);
+                await TurnCard(card);
             }
             finally {
                 cardTurningProcess = false;
@@ -433,7 +433,7 @@ namespace Pexeso
             return playDuration;
         }
 
-        async Task TurndCard(CardControl card) {
+        async Task TurnCard(CardControl card) {
             if (!gameIsRunning)
             {
                 return;
@@ -452,7 +452,7 @@ namespace Pexeso
             // first card lands in slot 0 and the second in slot 1.
             turnedCards[turnedCountInCurrentTurn] = card;
 
-            await TunrCardToState(CardState.Otocena, card);
+            await TurnCardToState(CardState.Otocena, card);
             await PlayCardSound(card.CardInfo.AudioFile, false, true);
 
             turnedCardsHistory.Add(new CardControlTurn() { Card = card, Turn = Turn });
@@ -490,7 +490,7 @@ namespace Pexeso
                     // pause must be able to receive the continue tap.
                     cardTurningProcess = false;
                     await PauseNextTurn();
-                    await TunrCardToState(CardState.Rub, turnedCards[0], turnedCards[1]);
+                    await TurnCardToState(CardState.Rub, turnedCards[0], turnedCards[1]);
                     NextPlayer(false);
                 }
 
@@ -544,7 +544,7 @@ namespace Pexeso
         /// duration outlasts the others' 150 ms, so every card has finished when the await returns.
         /// GameWaiting makes taps count as waiting clicks meanwhile.
         /// </summary>
-        private async Task TunrCardToState(CardState state, params CardControl[] cards) {
+        private async Task TurnCardToState(CardState state, params CardControl[] cards) {
             GameWaiting = true;
             // The sound is not awaited, so it plays alongside the flip. Retiming updates
             // currentAudioFinish, which the later pauses extend to.
@@ -603,21 +603,21 @@ namespace Pexeso
 
             players[player].IsCurrent = true;
             if (labelyNahoru) {
-                // Each player control is taken as 78 units long. The list scrolls only when the
-                // current player's span is not fully inside the visible area.
-                if (scvPlayers.ScrollX + scvPlayers.Width < 78 * (player + 1) ||
-                scvPlayers.ScrollX > 78 * (player)) {
-                    await scvPlayers.ScrollToAsync(78 * player, 0, true);
+                // Each player control is taken as AvatarLongSize units long. The list scrolls only when
+                // the current player's span is not fully inside the visible area.
+                if (scvPlayers.ScrollX + scvPlayers.Width < PlayerControl.AvatarLongSize * (player + 1) ||
+                scvPlayers.ScrollX > PlayerControl.AvatarLongSize * (player)) {
+                    await scvPlayers.ScrollToAsync(PlayerControl.AvatarLongSize * player, 0, true);
                 }
             }
             else {
-                if (scvPlayers.ScrollY + scvPlayers.Height < 78 * (player + 1) ||
-                scvPlayers.ScrollY > 78 * (player)) {
-                    await scvPlayers.ScrollToAsync(0, 78 * player, true);
+                if (scvPlayers.ScrollY + scvPlayers.Height < PlayerControl.AvatarLongSize * (player + 1) ||
+                scvPlayers.ScrollY > PlayerControl.AvatarLongSize * (player)) {
+                    await scvPlayers.ScrollToAsync(0, PlayerControl.AvatarLongSize * player, true);
                 }
             }
 
-            // A computer player's move is started from here, and its TurndCard calls chain back
+            // A computer player's move is started from here, and its TurnCard calls chain back
             // into NextPlayer.
             if (players[player].Settings.IsComputer) {
                 await ComputerPlay();
@@ -638,14 +638,14 @@ namespace Pexeso
             // second is an out value and may be null. In that case the second card is chosen after
             // the first has been revealed.
             var first = AiUtils.GetRandomCard1(cards, turnedCardsHistory, Turn, players[player], out CardControl second);
-            await TurndCard(first);
+            await TurnCard(first);
 
             await PausePcTurn();
 
             if (second == null) {
                 second = AiUtils.GetRandomCard2(cards, turnedCardsHistory, Turn, players[player], first);
             }
-            await TurndCard(second);
+            await TurnCard(second);
             ShowMemories(plr);
         }
 
