@@ -18,7 +18,7 @@ namespace Pexeso
         private string resourcesPath;
         private string filesForDeleteAppSettingsKey;
 
-        #region ataliast properites
+        #region properties
 
         public static readonly BindableProperty SelectedImageProperty
    = BindableProperty.Create("SelectedImage", typeof(CardFileInfo), typeof(GalleryControl), null, BindingMode.OneWay,
@@ -64,9 +64,9 @@ namespace Pexeso
         {
             foreach (FrameOnOff nextFram in wrapLayout.Children.Where((c) => c is FrameOnOff))
             {
-                nextFram.Resources.TryGetValue("file", out var q);
+                nextFram.Resources.TryGetValue("file", out var file);
                 // Only frames are scanned, and each must hold a CardFileInfo under "file".
-                if ((q as CardFileInfo).FileNameWithExt == imageFileName)
+                if ((file as CardFileInfo).FileNameWithExt == imageFileName)
                 {
                     return nextFram;
                 }
@@ -105,10 +105,9 @@ namespace Pexeso
                 preselectedImageFileName = fileName;
                 return;
             }
-            f.Resources.TryGetValue("file", out var q);
-            var q2 = q as CardFileInfo;
+            f.Resources.TryGetValue("file", out var file);
 
-            SelectedImage = q2;
+            SelectedImage = file as CardFileInfo;
         }
 
         public bool AllowUnselect { get; set; } = true;
@@ -150,8 +149,8 @@ namespace Pexeso
         {
             foreach (FrameOnOff nextFram in wrapLayout.Children.Where((c) => c is FrameOnOff))
             {
-                nextFram.Resources.TryGetValue("file", out var q);
-                var nv = Path.GetFileNameWithoutExtension((q as CardFileInfo).FileName);
+                nextFram.Resources.TryGetValue("file", out var file);
+                var nameBase = Path.GetFileNameWithoutExtension((file as CardFileInfo).FileName);
                 nextFram.OffColor = ItemNormalBackground;
 
                 var lb = (nextFram.Content as Layout<View>).Children.FirstOrDefault((c) => c is Label) as Label;
@@ -159,7 +158,7 @@ namespace Pexeso
                 {
                     // Names listed in SpecialFileNameBases are shown in bold. The check uses the
                     // name without extension.
-                    bool isSpeciall = CardFileInfo.SpecialFileNameBases.Contains(nv);
+                    bool isSpeciall = CardFileInfo.SpecialFileNameBases.Contains(nameBase);
                     lb.FontAttributes = (isSpeciall) ? FontAttributes.Bold : FontAttributes.None;
                 }
             }
@@ -439,8 +438,8 @@ namespace Pexeso
 
             if (!String.IsNullOrEmpty(resourcesPath))
             {
-                var q = FileUtils.GetResFilesInFolder(resourcesPath);
-                foreach (string nextFile in q)
+                var resFiles = FileUtils.GetResFilesInFolder(resourcesPath);
+                foreach (string nextFile in resFiles)
                 {
                     // Resource files get a "~" prefix, which is how CardFileInfo tells them apart
                     // from files on disk.
@@ -454,12 +453,12 @@ namespace Pexeso
         {
             if (EnableSelecting)
             {
-                (sender as FrameOnOff).Resources.TryGetValue("file", out var q);
-                var q2 = q as CardFileInfo;
+                (sender as FrameOnOff).Resources.TryGetValue("file", out var file);
+                var item = file as CardFileInfo;
 
-                // Reference comparison: tapping the selected item again unselects it only when
+                // Compared by path: tapping the selected item again unselects it only when
                 // AllowUnselect is set.
-                if (SelectedImage == q2)
+                if (SelectedImage == item)
                 {
                     if (AllowUnselect)
                     {
@@ -468,7 +467,7 @@ namespace Pexeso
                 }
                 else
                 {
-                    this.SelectedImage = q2;
+                    this.SelectedImage = item;
                 }
             }
         }
@@ -484,16 +483,16 @@ namespace Pexeso
             {
                 return;
             }
-            (sender as FrameOnOff).Resources.TryGetValue("file", out var q);
-            var q2 = q as CardFileInfo;
+            (sender as FrameOnOff).Resources.TryGetValue("file", out var file);
+            var item = file as CardFileInfo;
 
             // A double tap also selects the item, so the handler sees it as SelectedImage.
-            if (EnableSelecting && SelectedImage != q2)
+            if (EnableSelecting && SelectedImage != item)
             {
-                SelectedImage = q2;
+                SelectedImage = item;
             }
 
-            OnItemDoubleClicked(this, q2);
+            OnItemDoubleClicked(this, item);
         }
 
         public async Task DoDeleteSelectedItem()
