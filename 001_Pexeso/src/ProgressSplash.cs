@@ -38,16 +38,16 @@ namespace Pexeso
 
 			// Spanning every row and column makes the overlay cover the whole grid rather than
 			// only cell 0,0.
-			if (parent is Grid)
+			if (parent is Grid grid)
 			{
-				if (((Grid)parent).RowDefinitions.Count > 1)
+				if (grid.RowDefinitions.Count > 1)
 				{
-					Grid.SetRowSpan(this, ((Grid)parent).RowDefinitions.Count);
+					Grid.SetRowSpan(this, grid.RowDefinitions.Count);
 				}
 
-				if (((Grid)parent).ColumnDefinitions.Count > 1)
+				if (grid.ColumnDefinitions.Count > 1)
 				{
-					Grid.SetColumnSpan(this, ((Grid)parent).ColumnDefinitions.Count);
+					Grid.SetColumnSpan(this, grid.ColumnDefinitions.Count);
 				}
 			}
 

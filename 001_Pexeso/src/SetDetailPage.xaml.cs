@@ -325,9 +325,7 @@ namespace Pexeso
                     EditXml(item);
                     break;
                 case CardFileType.Audio:
-                    // Audio items are cast to the audio subtype, which the Audio file type is
-                    // expected to carry.
-                    await MediaUtils.PlaySound((CardFileInfoAudio)item);
+                    await MediaUtils.PlaySound(item);
                     break;
                 case CardFileType.Unknow:
                     break;

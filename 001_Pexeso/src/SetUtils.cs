@@ -48,8 +48,8 @@ namespace Pexeso
             theme = GetRightLocalization(files, cultureCode, "_theme", CardFileType.Image);
             back = new CardFiles()
             {
-                ImageFile = (CardFileInfoImage)GetRightLocalization(files, cultureCode, "_back", CardFileType.Image),
-                DataFile = (CardFileInfoData)GetRightLocalization(files, cultureCode, "_back", CardFileType.Data),
+                ImageFile = GetRightLocalization(files, cultureCode, "_back", CardFileType.Image),
+                DataFile = GetRightLocalization(files, cultureCode, "_back", CardFileType.Data),
             };
 
             if (files.Any(f => f.FileNameBase == "_default"))
@@ -62,9 +62,9 @@ namespace Pexeso
                 {
                     defaults[fa] = new CardFiles()
                     {
-                        ImageFile = (CardFileInfoImage)PrepareCardFiles(deffiles[fa], deffiles.Get(""), "_default", CardFileType.Image, cultureCode),
-                        AudioFile = (CardFileInfoAudio)PrepareCardFiles(deffiles[fa], deffiles.Get(""), "_default", CardFileType.Audio, cultureCode),
-                        DataFile = (CardFileInfoData)PrepareCardFiles(deffiles[fa], deffiles.Get(""), "_default", CardFileType.Data, cultureCode),
+                        ImageFile = PrepareCardFiles(deffiles[fa], deffiles.Get(""), "_default", CardFileType.Image, cultureCode),
+                        AudioFile = PrepareCardFiles(deffiles[fa], deffiles.Get(""), "_default", CardFileType.Audio, cultureCode),
+                        DataFile = PrepareCardFiles(deffiles[fa], deffiles.Get(""), "_default", CardFileType.Data, cultureCode),
                     };
                 }
             }
@@ -108,7 +108,7 @@ namespace Pexeso
         public static Dictionary<string, List<CardFiles>> GroupCardImages(List<CardFileInfo> files, string cultureCode, Dictionary<string, CardFiles> defaults)
         {
             var dict = files.GroupBy(f => f.FileNameBase).ToDictionary(g => g.Key, g => g.ToList());
-            var newDirt = new Dictionary<string, List<CardFiles>>();
+            var newDict = new Dictionary<string, List<CardFiles>>();
 
             foreach (var k in dict)
             {
@@ -130,9 +130,9 @@ namespace Pexeso
                         list.Add(new CardFiles()
                         {
                             PairCode = k.Key,
-                            ImageFile = (CardFileInfoImage)PrepareCardFiles(fga.Value, filesWithoutAdd, k.Key, CardFileType.Image, cultureCode, defaults?.Get(fga.Key)?.ImageFile?.FileInfo),
-                            AudioFile = (CardFileInfoAudio)PrepareCardFiles(fga.Value, filesWithoutAdd, k.Key, CardFileType.Audio, cultureCode, defaults?.Get(fga.Key)?.AudioFile?.FileInfo),
-                            DataFile = (CardFileInfoData)PrepareCardFiles(fga.Value, filesWithoutAdd, k.Key, CardFileType.Data, cultureCode, defaults?.Get(fga.Key)?.DataFile?.FileInfo),
+                            ImageFile = PrepareCardFiles(fga.Value, filesWithoutAdd, k.Key, CardFileType.Image, cultureCode, defaults?.Get(fga.Key)?.ImageFile?.FileInfo),
+                            AudioFile = PrepareCardFiles(fga.Value, filesWithoutAdd, k.Key, CardFileType.Audio, cultureCode, defaults?.Get(fga.Key)?.AudioFile?.FileInfo),
+                            DataFile = PrepareCardFiles(fga.Value, filesWithoutAdd, k.Key, CardFileType.Data, cultureCode, defaults?.Get(fga.Key)?.DataFile?.FileInfo),
                         });
                     }
                 }
@@ -147,10 +147,10 @@ namespace Pexeso
                     });
                 }
 
-                newDirt.Add(k.Key, list);
+                newDict.Add(k.Key, list);
             }
 
-            return newDirt;
+            return newDict;
         }
 
         private static CardFileInfo PrepareCardFiles(IEnumerable<CardFileInfo> filesWithRightAdd, IEnumerable<CardFileInfo> filesWithoutAdd, string fileNameBase, CardFileType fileType, string cultureCode, CardFileInfo defFile = null)
@@ -220,7 +220,7 @@ namespace Pexeso
             // back data.
             if (back.ImageFile == null && back.DataFile == null)
             {
-                back.ImageFile = (CardFileInfoImage)CardFileInfo.Parse("~Pexeso.Images.back.png");
+                back.ImageFile = CardFileInfo.Parse("~Pexeso.Images.back.png");
             }
 
             if (back.ImageFile != null)
@@ -274,14 +274,14 @@ namespace Pexeso
 
             if (prehravatInterniZvuky && sgi.PairYes == null)
             {
-                sgi.PairYes = (CardFileInfoAudio)CardFileInfo.Parse("~audio_pair_yes.mp3");
+                sgi.PairYes = CardFileInfo.Parse("~audio_pair_yes.mp3");
             }
 
             sgi.PairNo= audios.FirstOrDefault(f => f.FileInfo.FileNameBase == "_pair" && f.FileInfo.FileNameAddational == "no") ?? defPair;
 
             if (prehravatInterniZvuky && sgi.PairNo == null)
             {
-                sgi.PairNo = (CardFileInfoAudio)CardFileInfo.Parse("~audio_pair_no.mp3");
+                sgi.PairNo = CardFileInfo.Parse("~audio_pair_no.mp3");
             }
 
             var defEnd = audios.FirstOrDefault(f => f.FileInfo.FileNameBase == "_end" && !f.FileInfo.HasAddational);
@@ -290,28 +290,28 @@ namespace Pexeso
 
             if (prehravatInterniZvuky && sgi.EndHuman == null)
             {
-                sgi.EndHuman = (CardFileInfoAudio)CardFileInfo.Parse("~audio_end_human.mp3");
+                sgi.EndHuman = CardFileInfo.Parse("~audio_end_human.mp3");
             }
 
             sgi.EndComputer = audios.FirstOrDefault(f => f.FileInfo.FileNameBase == "_end" && f.FileInfo.FileNameAddational == "computer") ?? defEnd;
 
             if (prehravatInterniZvuky && sgi.EndComputer == null)
             {
-                sgi.EndComputer = (CardFileInfoAudio)CardFileInfo.Parse("~audio_end_computer.mp3");
+                sgi.EndComputer = CardFileInfo.Parse("~audio_end_computer.mp3");
             }
 
             sgi.EndBoth = audios.FirstOrDefault(f => f.FileInfo.FileNameBase == "_end" && f.FileInfo.FileNameAddational == "both") ?? defEnd;
 
             if (prehravatInterniZvuky && sgi.EndBoth == null)
             {
-                sgi.EndBoth = (CardFileInfoAudio)CardFileInfo.Parse("~audio_end_both.mp3");
+                sgi.EndBoth = CardFileInfo.Parse("~audio_end_both.mp3");
             }
 
             sgi.TurnCard = audios.FirstOrDefault(f => f.FileInfo.FileNameBase == "_turn-card");
 
             if (prehravatInterniZvuky && sgi.TurnCard == null)
             {
-                sgi.TurnCard = (CardFileInfoAudio)CardFileInfo.Parse("~audio_turn_card.mp3");
+                sgi.TurnCard = CardFileInfo.Parse("~audio_turn_card.mp3");
             }
 
             sgi.Back = back;

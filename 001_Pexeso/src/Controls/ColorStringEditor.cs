@@ -1,7 +1,4 @@
 using Xamarin.Forms;
-using Image = Xamarin.Forms.Image; using Label = Xamarin.Forms.Label;
-using ContentView = Xamarin.Forms.ContentView;
-using StackLayout = Xamarin.Forms.StackLayout;
 
 namespace Pexeso.Controls
 {

@@ -2,7 +2,6 @@ using Amporis.Xamarin.Forms.ColorPicker;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Image = Xamarin.Forms.Image; using Label = Xamarin.Forms.Label;
 
 namespace Pexeso.Controls.Dialogs
 {
