@@ -7,8 +7,8 @@ namespace Pexeso.Droid
 {
     /// <summary>
     /// Plays a sound file through Android's MediaPlayer. A name that is not an existing file is
-    /// a built-in sound (e.g. "_pair.wav") read from the shared assembly's resources. Duration
-    /// and Position are in milliseconds.
+    /// a built-in sound (e.g. "audio_pair_yes.mp3") read from the shared assembly's resources.
+    /// Duration and Position are in milliseconds.
     /// </summary>
     public class AudioPlayer : IAudioPlayer
     {
