@@ -603,8 +603,8 @@ namespace Pexeso
 
             players[player].IsCurrent = true;
             if (labelyNahoru) {
-                // Each player control is taken as AvatarLongSize units long. The list scrolls only when
-                // the current player's span is not fully inside the visible area.
+                // Each player control is taken as AvatarLongSize units long. The list scrolls only
+                // when the current player's span is not fully inside the visible area.
                 if (scvPlayers.ScrollX + scvPlayers.Width < PlayerControl.AvatarLongSize * (player + 1) ||
                 scvPlayers.ScrollX > PlayerControl.AvatarLongSize * (player)) {
                     await scvPlayers.ScrollToAsync(PlayerControl.AvatarLongSize * player, 0, true);
